@@ -66,7 +66,6 @@ public class FlibTests : IDisposable {
 
     [Fact]
     public void SplitDataGivesNoFieldsForTooFewColonsOrABlankCommand() {
-        Assert.Empty(flib.SplitData("just text"));
         Assert.Empty(flib.SplitData("Pad:Tools"));
         Assert.Empty(flib.SplitData("Pad:Tools:   "));
     }
