@@ -226,8 +226,8 @@ namespace TrayMenuMini2 {
                     arGinspaceEndPos = text.Length - 1;
                 }
             }
-            // Text with no space is returned unquoted.
-            if (arGinspaceEndPos == -1) {
+            // Text with no space and no quote is returned unquoted.
+            if (arGinspaceEndPos == -1 && vArg.IndexOf('"') == -1) {
                 return text;
             }
             text = text.PadRight(text.Length + 1, '"');

@@ -83,7 +83,7 @@ public class FlibTests : IDisposable {
 
     [Fact]
     public void ToCmdLineQuotesArgumentsWithSpacesAfterAnyLeadingEquals() {
-        Assert.Equal("\"a b\" /x=\"a b\" \"a b=c\" \"say \"\"hi\"\"\" plain",
-            flib.ToCmdLine(new[] { "a b", "/x=a b", "a b=c", "say \"hi\"", "plain" }));
+        Assert.Equal("\"a b\" /x=\"a b\" \"a b=c\" \"say \"\"hi\"\"\" \"a\"\"b\" plain",
+            flib.ToCmdLine(new[] { "a b", "/x=a b", "a b=c", "say \"hi\"", "a\"b", "plain" }));
     }
 }
