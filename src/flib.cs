@@ -212,28 +212,28 @@ namespace TrayMenuMini2 {
         public static string EscapeArgString(string vArg) {
             string text = null;
             int index;
-            int arGinspacePos = -1;
-            int arGinspaceEndPos = -1;
+            int equalsPos = -1;
+            int spacePos = -1;
             text = string.Empty;
             for (index = 0; index < vArg.Length; ++index) {
                 // Quotes are doubled first, so the '=' and space positions refer to the escaped
                 // text.
                 text = text + ((vArg[index] != '"') ? vArg[index].ToString() : "\"\"");
-                if (arGinspacePos == -1 && text[text.Length - 1] == '=') {
-                    arGinspacePos = text.Length - 1;
+                if (equalsPos == -1 && text[text.Length - 1] == '=') {
+                    equalsPos = text.Length - 1;
                 }
-                if (arGinspaceEndPos == -1 && text[text.Length - 1] == ' ') {
-                    arGinspaceEndPos = text.Length - 1;
+                if (spacePos == -1 && text[text.Length - 1] == ' ') {
+                    spacePos = text.Length - 1;
                 }
             }
             // Text with no space and no quote is returned unquoted.
-            if (arGinspaceEndPos == -1 && vArg.IndexOf('"') == -1) {
+            if (spacePos == -1 && vArg.IndexOf('"') == -1) {
                 return text;
             }
             text = text.PadRight(text.Length + 1, '"');
             // If an '=' comes before the first space, the quote opens just after it. Example: /x=a
             // b becomes /x="a b". Otherwise the whole text is wrapped: a b becomes "a b".
-            return arGinspacePos == -1 || arGinspaceEndPos < arGinspacePos ? text.PadLeft(text.Length + 1, '"') : text.Insert(arGinspacePos + 1, "\"");
+            return equalsPos == -1 || spacePos < equalsPos ? text.PadLeft(text.Length + 1, '"') : text.Insert(equalsPos + 1, "\"");
         }
         #endregion
     }
