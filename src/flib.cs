@@ -9,18 +9,18 @@ namespace TrayMenuMini2 {
         //create file
         public static bool CreateFile(string iPath) {
             StreamWriter sw = null;
-            bool timeout;                                                   //figure out if we are timed out or not
+            bool done;                                                      //figure out if we are done or not
             if (!File.Exists(iPath)) {                                      //    if the database file is not there...
-                timeout = false;
+                done = false;
                 sw = new StreamWriter(iPath);                               //        ...create the database file...
                 sw.Close();
                 // The loop keeps asking to retry until the file exists or the user cancels. The
                 // return value then reports whether it exists.
-                while (!timeout) {
+                while (!done) {
                     if (File.Exists(iPath)) {                               //        ...now that the database file should be there...
-                        timeout = true;
+                        done = true;
                     } else if (MessageBox.Show("Error Creating File. Retry?\r\n" + iPath, "Confirmation", MessageBoxButtons.RetryCancel, MessageBoxIcon.Error) == DialogResult.Cancel) {
-                        timeout = true;
+                        done = true;
                     } else {
                         sw = new StreamWriter(iPath);
                     }
