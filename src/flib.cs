@@ -33,14 +33,12 @@ namespace TrayMenuMini2 {
         //save file
         public static void SaveToFile(string iPath, List<string> iData) {
             StreamWriter sw = null;
-            string text = null;
             // If the file cannot be created, nothing is written and the caller is not told.
             if (!CreateFile(iPath)) return;                     //    writes a file as a sequence of lines terminated by a CRLF.
             // Passing false overwrites the whole file rather than appending.
             sw = new StreamWriter(iPath, false);
             foreach (string item in iData) {
-                text = item;
-                sw.WriteLine(text);
+                sw.WriteLine(item);
             }
             sw.Close();
         }
@@ -94,15 +92,13 @@ namespace TrayMenuMini2 {
                     result = new string[0];
                 } else {
                     responseArray[2] = tempList[0];         //    path
-                    string tempArgs;
                     if (tempList.Count > 1) {
                         // The remaining arguments are re-escaped and joined, so the args field
                         // always holds quoted command-line text, not raw values.
-                        tempArgs = ToCmdLine( tempList.GetRange(1, tempList.Count - 1).ToArray() );
+                        responseArray[3] = ToCmdLine( tempList.GetRange(1, tempList.Count - 1).ToArray() );    //    args
                     } else {
-                        tempArgs = string.Empty;
+                        responseArray[3] = string.Empty;
                     }
-                    responseArray[3] = tempArgs;            //    args
                     result = responseArray;
                 }
             }
@@ -202,7 +198,6 @@ namespace TrayMenuMini2 {
                         text = text + EscapeArgString(vArgArray[index]);
                     }
                 }
-                vArgArray = null;
                 return text;
             } catch (Exception) {
                 return string.Empty;
